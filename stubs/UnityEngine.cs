@@ -165,7 +165,7 @@ namespace UnityEngine
 
 	public struct Vector2
 	{
-		public float x, y;
+		public float x;
 	}
 
 	public static class Mathf
