@@ -141,7 +141,7 @@ public class controlScript : MonoBehaviour
 	 public void pauseResumeBtn()
 	 {
 		 AudioListener.pause=false;
-		 // With no delay, waitTime flips the time scale back so the down animation can run.
+		 // With no delay, waitTime starts time again so the down animation can run.
 		 StartCoroutine(waitTime(0, false, false));
 		 hudHolder.animation.Play("pauseDownAnimation");
 		 foreach(GameObject controlButton in controlBtns ) controlButton.GetComponent<Button>().interactable = true;
@@ -255,8 +255,8 @@ public class controlScript : MonoBehaviour
 		}
 	}
 	 /// <summary>
-	 /// Flips the time scale after the delay. A call made while another is still waiting is
-	 /// dropped.
+	 /// Sets the time scale after the delay: stopped while audio is paused, else running. A call
+	 /// made while another is still waiting is dropped.
 	 /// </summary>
 	 IEnumerator waitTime(float time, bool failed,  bool finished)
 	 {
@@ -265,8 +265,8 @@ public class controlScript : MonoBehaviour
 			isPause = true;
 			yield return new WaitForSeconds(time);
 
-			if(Time.timeScale==0) Time.timeScale=1;
-			else Time.timeScale=0;
+			// Time follows the audio pause, so a resume pressed during the wait is not undone.
+			Time.timeScale = AudioListener.pause ? 0 : 1;
 		
 			if(failed)
 			{

@@ -97,10 +97,10 @@ public class GameTests
 	}
 
 	[Fact]
-	public void ResumeWhileThePauseWaitsIsDropped()
+	public void ResumeWhileThePauseWaitsKeepsTimeRunning()
 	{
 		Play("pauseBtn", "pauseResumeBtn", "wait 1");
-		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]
